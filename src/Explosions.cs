@@ -35,7 +35,7 @@ public class Explosions : MonoBehaviour {
 			float distance = Vector3.Distance(closestPoint, explosionPos);
 			
 			// hitPoints falls off with distance, from full damage at the centre to zero at the
-			// edge, but the full explosionDamage is applied.
+			// edge.
 			double hitPoints = 1 - Mathf.Clamp01(distance / primaryExplosionRadius);
 			hitPoints *= explosionDamage;
 
@@ -44,11 +44,11 @@ public class Explosions : MonoBehaviour {
 			if(hit.transform.root.gameObject.tag.Equals("Player")) {
 				// Skipping players at zero health stops one explosion counting a kill twice.
 				if(hit.transform.root.gameObject.GetComponent<HealthManager>().currentHealth > 0) {
-					hit.transform.root.gameObject.GetComponent<HealthManager>().ApplyDamage(explosionDamage, player);	
+					hit.transform.root.gameObject.GetComponent<HealthManager>().ApplyDamage((float)hitPoints, player);	
 				}
 				
 			} else {
-				hit.GetComponent<Collider>().transform.root.gameObject.SendMessage("ApplyDamage", explosionDamage, SendMessageOptions.DontRequireReceiver);
+				hit.GetComponent<Collider>().transform.root.gameObject.SendMessage("ApplyDamage", (float)hitPoints, SendMessageOptions.DontRequireReceiver);
 			}
 			
 			GetComponent<AudioSource>().Play();
@@ -70,10 +70,10 @@ public class Explosions : MonoBehaviour {
 
 			if(hit.transform.root.gameObject.tag.Equals("Player")) {
 				if(hit.transform.root.gameObject.GetComponent<HealthManager>().currentHealth > 0) {
-					hit.transform.root.gameObject.GetComponent<HealthManager>().ApplyDamage(explosionDamage, player);	
+					hit.transform.root.gameObject.GetComponent<HealthManager>().ApplyDamage((float)hitPoints, player);	
 				}
 			} else {
-				hit.GetComponent<Collider>().transform.root.gameObject.SendMessage("ApplyDamage", explosionDamage, SendMessageOptions.DontRequireReceiver);
+				hit.GetComponent<Collider>().transform.root.gameObject.SendMessage("ApplyDamage", (float)hitPoints, SendMessageOptions.DontRequireReceiver);
 			}
 			
 		}

@@ -25,10 +25,13 @@ public abstract class ArenaTest
 	protected void Equip(string weapon)
 	{
 		Run("1");
-		var pickup = System.Array.Find(arena.weaponPickups, p => p.name == weapon);
+		var pickup = System.Array.Find(arena.weaponPickups, p => p.gameObject.name == weapon);
 		Place(P1, pickup.transform.position + V(0, 0.5f, -2));
 		Run("30 Action1");
 	}
+
+	protected static T Weapon<T>(GameObject player) where T : Component =>
+		System.Array.Find(player.GetComponent<WeaponManager>().allWeapons, w => w.tag == typeof(T).Name).GetComponent<T>();
 
 	protected static float Health(GameObject player) => player.GetComponent<HealthManager>().currentHealth;
 }

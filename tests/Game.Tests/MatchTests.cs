@@ -105,7 +105,7 @@ public class MatchTests : ArenaTest
 		Place(P1, arena.health.transform.position + V(-1.5f, 0.6f, 0), 90);
 		Assert.Contains("P1 health 100", Run("20 Vertical1"));
 		Assert.False(arena.health.activeSelf);
-		Run("500");
+		Run("510");
 		Assert.True(arena.health.activeSelf);
 	}
 
