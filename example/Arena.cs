@@ -211,7 +211,7 @@ public class Arena
 		turretController.barrel = barrel;
 		turretController.lineRenderer = barrel.AddComponent<LineRenderer>();
 		turretController.turretParts = new[] { turretHead };
-		(turretController.turnSpeed, turretController.damage, turretController.health) = (0.2f, 2, 100);
+		(turretController.turnSpeed, turretController.damage, turretController.health) = (0.2f, 3, 100);
 		(turretController.minTimeBetweenShots, turretController.maxTimeBetweenShots) = (1, 2);
 		turretController.mask = (1 << PlayersLayer) | 1;
 	}

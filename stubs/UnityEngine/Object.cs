@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -28,7 +29,7 @@ namespace UnityEngine
 			foreach (var (from, to) in map)
 				if (from is not Transform && from is Component)
 					for (var type = from.GetType(); type != typeof(Component); type = type.BaseType)
-						foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+						foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 						{
 							var value = field.GetValue(from);
 							field.SetValue(to, value is Object o && map.TryGetValue(o, out var mapped) ? mapped : value);

@@ -20,6 +20,8 @@ public class TowerTests : ArenaTest
 		Assert.Equal(Color.red, wall.GetComponent<Renderer>().material.color);
 		var launcher = Weapon<MissileLauncher>(P1);
 		P1.transform.eulerAngles = V(0, 15, 0);
+		Place(P2, V(0, 1, 14));
+		P2.GetComponent<HealthManager>().currentHealth = 5;
 		Assert.Contains("ammo 0 / 2", Run("1 Fire11"));
 		var missile = launcher.missileToLaunch.GetComponent<Missile>();
 		Assert.Same(wall, missile.target);
@@ -27,6 +29,7 @@ public class TowerTests : ArenaTest
 		Run("50");
 		Assert.False(missile);
 		Assert.Equal("Destroyed", arena.tower.tag);
+		Assert.Equal(1, P1.GetComponent<MatchStats>().kills);
 	}
 
 	[Fact]

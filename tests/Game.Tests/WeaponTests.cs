@@ -26,7 +26,8 @@ public class WeaponTests : ArenaTest
 	public void ThePistolDoublesDamageOnTheHeadAndAnEmptyClipDoesNotFire()
 	{
 		Run("1");
-		FaceOff();
+		Place(P1, V(0, 1, 0));
+		Place(P2, V(0.2f, 1, 5), 180);
 		P1.GetComponent<MyCharacterController>().head.transform.localEulerAngles = V(355, 0, 0);
 		Run("1 Fire11");
 		Assert.Equal(80, Health(P2));
