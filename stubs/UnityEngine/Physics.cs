@@ -23,9 +23,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				for (var t = transform; t != null; t = t.parent)
-					if (t.GetComponent<Rigidbody>()) return t.GetComponent<Rigidbody>();
-				return null;
+				Rigidbody body = null;
+				for (var t = transform; t != null && !body; t = t.parent) body = t.GetComponent<Rigidbody>();
+				return body;
 			}
 		}
 
