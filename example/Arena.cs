@@ -201,7 +201,7 @@ public class Arena
 		var turret = turrets[i] = weaponManager.turret = Make("Turret", player, V(0, 0, 2), layer: PlayersLayer);
 		turret.SetActive(false);
 		Box(turret, V(1.5f, 1.5f, 1.5f));
-		var turretHead = Make("TurretHead", turret, Vector3.zero, layer: PlayersLayer);
+		var turretHead = Make("TurretHead", turret, Vector3.zero);
 		Box(turretHead, V(0.8f, 0.8f, 0.8f));
 		var barrel = Make("Barrel", turretHead, V(0, 0, 0.5f));
 		barrel.transform.localEulerAngles = V(90, 0, 0);

@@ -21,9 +21,11 @@ public static class Program
 	public static string Run(Arena arena, string line)
 	{
 		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		if (!int.TryParse(words[0], out var frames)) return "expected: <frames> control[=value] ...";
+		var controls = words.Skip(1).Select(w => w.Split('=')).ToList();
+		if (!int.TryParse(words[0], out var frames) || controls.Any(c => c.Length > 1 && !float.TryParse(c[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _)))
+			return "expected: <frames> control[=value] ...";
 		Input.ResetInputAxes();
-		foreach (var control in words.Skip(1).Select(w => w.Split('=')))
+		foreach (var control in controls)
 			Input.SetAxis(control[0], control.Length > 1 ? float.Parse(control[1], CultureInfo.InvariantCulture) : 1);
 		for (int i = 0; i < frames; i++) World.Frame(FrameTime);
 		return Hud(arena, 0) + Environment.NewLine + Hud(arena, 1);

@@ -7,6 +7,8 @@ public class MatchTests : ArenaTest
 	[Fact]
 	public void MatchStartSpawnsBothPlayersWithFullHealthAndThePistol()
 	{
+		Assert.Equal("expected: <frames> control[=value] ...", Run("1 Fire11=x"));
+		Assert.Equal(0, Time.time);
 		var hud = Run("1");
 		foreach (var player in arena.players)
 		{

@@ -86,6 +86,12 @@ public class TowerTests : ArenaTest
 		var y = turret.turretHead.transform.position.y;
 		Run("5");
 		Assert.True(turret.turretHead.transform.position.y < y);
+		P1.GetComponent<MyCharacterController>().head.transform.LookAt(turret.turretHead.transform);
+		var (stderr, error) = (System.Console.Error, new System.IO.StringWriter());
+		System.Console.SetError(error);
+		Run("1");
+		System.Console.SetError(stderr);
+		Assert.Equal("", error.ToString());
 	}
 
 	[Fact]
