@@ -21,12 +21,11 @@ public static class Program
 	public static string Run(Arena arena, string line)
 	{
 		var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		var controls = words.Skip(1).Select(w => w.Split('=')).ToList();
-		if (!int.TryParse(words[0], out var frames) || controls.Any(c => c.Length > 1 && !float.TryParse(c[1], NumberStyles.Float, CultureInfo.InvariantCulture, out _)))
-			return "expected: <frames> control[=value] ...";
+		var controls = words.Skip(1).Select(w => w.Split('=')).Select(c => (name: c[0],
+			value: c.Length == 1 ? 1 : float.TryParse(c[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var value) ? value : (float?)null)).ToList();
+		if (!int.TryParse(words[0], out var frames) || controls.Any(c => c.value == null)) return "expected: <frames> control[=value] ...";
 		Input.ResetInputAxes();
-		foreach (var control in controls)
-			Input.SetAxis(control[0], control.Length > 1 ? float.Parse(control[1], CultureInfo.InvariantCulture) : 1);
+		foreach (var (name, value) in controls) Input.SetAxis(name, value.Value);
 		for (int i = 0; i < frames; i++) World.Frame(FrameTime);
 		return Hud(arena, 0) + Environment.NewLine + Hud(arena, 1);
 	}
