@@ -71,10 +71,10 @@ public class EnemyTurretController : MonoBehaviour {
 			lineTimer = Time.time;
 			lineRenderer.enabled = true;
 		}	
+		}
 
 		if(Time.time > lineTimer + lineTimeAlive) {
 			lineRenderer.enabled = false;
-		}
 		}
 		
 	}

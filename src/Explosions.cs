@@ -50,9 +50,9 @@ public class Explosions : MonoBehaviour {
 			} else {
 				hit.GetComponent<Collider>().transform.root.gameObject.SendMessage("ApplyDamage", (float)hitPoints, SendMessageOptions.DontRequireReceiver);
 			}
-			
-			GetComponent<AudioSource>().Play();
 		}
+		
+		GetComponent<AudioSource>().Play();
 		
 		colliders = Physics.OverlapSphere (explosionPos, secondaryExplosionRadius);
 			

@@ -48,12 +48,12 @@ public class FlameThrower : MonoBehaviour {
 			canShoot = true;
 		}
 
-		if (Input.GetAxis("Fire1" + transform.root.GetComponent<MyCharacterController>().playerNumber) > 0.1){
+		if (Input.GetAxis("Fire1" + transform.root.GetComponent<MyCharacterController>().playerNumber) > 0.1 && ammoInCurrentClip > 0){
 			particlesEmitted ++;
 		}
 
 		// With the counter reset every time it reaches 10, this always subtracts exactly one; ammo
-		// can reach zero but not go negative in one step.
+		// can reach zero but not go negative.
 		if (particlesEmitted >= 10){
 			ammoInCurrentClip -= particlesEmitted / 10;
 			particlesEmitted = 0;

@@ -144,7 +144,7 @@ public class MissileLauncher : MonoBehaviour {
 		// target.
 		if (Physics.Raycast (shotPoint.transform.position, transform.forward, out hit, 500f)){
 			if (target != null){
-				target.transform.root.gameObject.GetComponent<Destructible>().NotTarget();
+				target.transform.root.gameObject.SendMessage("NotTarget", SendMessageOptions.DontRequireReceiver);
 				target = null;
 			}
 			if (hit.collider.transform.root.tag.Equals("Destructible")){
@@ -153,7 +153,7 @@ public class MissileLauncher : MonoBehaviour {
 			}
 		}
 		else if (target != null){
-			target.transform.root.gameObject.GetComponent<Destructible>().NotTarget();
+			target.transform.root.gameObject.SendMessage("NotTarget", SendMessageOptions.DontRequireReceiver);
 			target = null;
 		}
 		

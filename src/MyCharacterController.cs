@@ -86,7 +86,9 @@ public class MyCharacterController : MonoBehaviour {
 				if(Input.GetButtonDown("Jump" + transform.root.GetComponent<MyCharacterController>().playerNumber))
 				{
 					grounded = false;
-					GetComponent<Rigidbody>().AddRelativeForce(0, jumpForce * GetComponent<Rigidbody>().mass, 0);
+					// The jump's velocity is set at once, not as a force that waits for the next
+					// physics step, so the landing check below does not see zero vertical speed.
+					GetComponent<Rigidbody>().velocity += transform.up * jumpForce * Time.fixedDeltaTime;
 				}
 				// Vertical velocity is kept so gravity and jumps still work while input sets
 				// horizontal speed.

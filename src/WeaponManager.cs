@@ -44,17 +44,21 @@ public class WeaponManager : MonoBehaviour {
 			
 			closestWeapon = weaponPickups[0].gameObject.GetComponent<WeaponPickup>();
 			foreach(Collider collider in weaponPickups) {
-				// Prefers pickups that differ from the held weapon; the first entry is kept even
-				// if it matches, which the check below handles.
-				if(collider.gameObject.tag != currentWeapon.gameObject.tag &&
-				   Vector3.Distance(transform.position, collider.gameObject.transform.position) < Vector3.Distance(transform.position, closestWeapon.transform.position))	{
+				// Prefers the nearest pickup that differs from the held weapon; the first entry is
+				// kept only if none differs, which the check below handles.
+				if(collider.gameObject.tag != currentWeapon.gameObject.tag && (closestWeapon.tag == currentWeapon.tag ||
+				   Vector3.Distance(transform.position, collider.gameObject.transform.position) < Vector3.Distance(transform.position, closestWeapon.transform.position)))	{
 					closestWeapon = collider.gameObject.GetComponent<WeaponPickup>();
 				}
 			}
 			
 			if(closestWeapon.tag != currentWeapon.tag) {
 				PickupWeapon(closestWeapon);
+			} else {
+				swapping = false;
 			}
+		} else {
+			swapping = false;
 		}	
 		
 		if(Input.GetButtonDown("PlaceTurret" + transform.root.GetComponent<MyCharacterController>().playerNumber)) {

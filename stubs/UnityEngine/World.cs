@@ -25,6 +25,8 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
+		/// <summary>The stand-in runs one physics step a frame.</summary>
+		public static float fixedDeltaTime => deltaTime;
 	}
 
 	public static class Screen

@@ -12,6 +12,16 @@ public abstract class ArenaTest
 
 	protected string Run(string line) => Program.Run(arena, line);
 
+	/// <summary>Runs a line and returns what was written to standard error meanwhile.</summary>
+	protected string Errors(string line)
+	{
+		var (stderr, error) = (System.Console.Error, new System.IO.StringWriter());
+		System.Console.SetError(error);
+		Run(line);
+		System.Console.SetError(stderr);
+		return error.ToString();
+	}
+
 	protected static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
 
 	protected static void Place(GameObject player, Vector3 position, float yaw = 0)

@@ -42,6 +42,13 @@ public class TowerTests : ArenaTest
 		Run("1 Fire21");
 		Assert.Null(Weapon<MissileLauncher>(P1).target);
 		Assert.Same(arena.tower.GetComponent<Destructible>().regularMaterial, wall.GetComponent<Renderer>().sharedMaterial);
+		Place(P1, V(2.1f, 1, 10));
+		Run("1 Fire21");
+		Assert.Same(arena.legs[1], Weapon<MissileLauncher>(P1).target);
+		Place(P2, V(2.1f, 1, 12));
+		Run("1 Fire12");
+		Assert.Equal("", Errors("1 Fire21"));
+		Assert.Null(Weapon<MissileLauncher>(P1).target);
 	}
 
 	[Fact]
@@ -59,6 +66,8 @@ public class TowerTests : ArenaTest
 		Assert.Equal(1, P1.GetComponent<MatchStats>().kills);
 		var toTarget = (P2.transform.position - turret.transform.position).normalized;
 		Assert.True(Vector3.Dot(turret.GetComponent<EnemyTurretController>().turretHead.transform.forward, toTarget) > 0.99f);
+		Run("60");
+		Assert.False(turret.GetComponent<EnemyTurretController>().lineRenderer.enabled);
 	}
 
 	[Fact]
@@ -87,11 +96,7 @@ public class TowerTests : ArenaTest
 		Run("5");
 		Assert.True(turret.turretHead.transform.position.y < y);
 		P1.GetComponent<MyCharacterController>().head.transform.LookAt(turret.turretHead.transform);
-		var (stderr, error) = (System.Console.Error, new System.IO.StringWriter());
-		System.Console.SetError(error);
-		Run("1");
-		System.Console.SetError(stderr);
-		Assert.Equal("", error.ToString());
+		Assert.Equal("", Errors("1"));
 	}
 
 	[Fact]

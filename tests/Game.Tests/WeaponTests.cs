@@ -110,6 +110,8 @@ public class WeaponTests : ArenaTest
 		Run("20 Fire11");
 		Assert.False(P2.activeSelf);
 		Assert.Equal(1, P1.GetComponent<MatchStats>().kills);
+		flames.ammoInCurrentClip = 1;
+		Assert.Contains("ammo 0 / 2", Run("30 Fire11"));
 	}
 
 	[Fact]
