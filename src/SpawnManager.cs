@@ -23,7 +23,7 @@ public class SpawnManager : MonoBehaviour {
 	internal void Spawn(GameObject playerToSpawn) {
 		// Health is reset before activation so the player never appears with zero health.
 		playerToSpawn.GetComponent<HealthManager>().currentHealth = playerToSpawn.GetComponent<HealthManager>().fullHealth;
-		playerToSpawn.SetActive(playerToSpawn);
+		playerToSpawn.SetActive(true);
 		// The upper bound is exclusive, so any spawn point can be picked; with an empty array this
 		// throws.
 		rNGesus = Random.Range(0, spawnPoints.Length);
